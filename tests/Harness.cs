@@ -1,0 +1,38 @@
+// Shared by the tests: a fresh save file, a seeded Random, and the example's player whose
+// printed lines are kept.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public abstract class GameTest : IDisposable
+{
+    protected readonly List<string> printed = new List<string>();
+    protected readonly Player player = new Player();
+    readonly string prefs = Path.GetTempFileName();
+
+    protected GameTest()
+    {
+        Environment.SetEnvironmentVariable("PLAYERPREFS_PATH", prefs);
+        PlayerPrefs.DeleteAll();
+        UnityEngine.Random.InitState(7);
+        EngineHost.Output = printed.Add;
+        Time.timeScale = 1f;
+        AudioListener.volume = 1f;
+        Controller.gameOver = Controller.levelComplete = Controller.paused = Controller.deleting = false;
+        Controller.destroyingLocked = Controller.abilityUsed = false;
+        Controller.allForOneActive = Controller.plusClearActive = Controller.bombClearActive = false;
+        Array.Clear(Controller.gridPos, 0, Controller.gridPos.Length);
+        Controller.destroyList.Clear();
+    }
+
+    public void Dispose() { File.Delete(prefs); }
+
+    // Runs the player's commands, one a line.
+    protected void Play(string commands) { player.Run(new StringReader(commands.Replace(';', '\n'))); }
+
+    protected string Look() { return Player.Look(); }
+}
