@@ -51,6 +51,7 @@ public class Player
             case "key":
                 Input.SimulateKey((KeyCode)Enum.Parse(typeof(KeyCode), w[1]));
                 EngineHost.Frame();
+                EngineHost.Frame();
                 break;
             case "wait":
                 for (int i = Mathf.RoundToInt(n[0] * 50); i > 0 && !EngineHost.QuitRequested; i--) EngineHost.Frame();
@@ -80,6 +81,8 @@ public class Player
         }
         Input.SimulateTouch(Pixel(x2, y2), TouchPhase.Ended);
         Input.SimulateMouse(Pixel(x2, y2), false, true);
+        EngineHost.Frame();
+        // One frame more, so that `look` shows what the input did.
         EngineHost.Frame();
     }
 

@@ -20,6 +20,7 @@ public abstract class GameTest : IDisposable
         PlayerPrefs.DeleteAll();
         UnityEngine.Random.InitState(7);
         EngineHost.Output = printed.Add;
+        EngineHost.QuitRequested = false;
         Time.timeScale = 1f;
         AudioListener.volume = 1f;
         Controller.gameOver = Controller.levelComplete = Controller.paused = Controller.deleting = false;
@@ -35,4 +36,13 @@ public abstract class GameTest : IDisposable
     protected void Play(string commands) { player.Run(new StringReader(commands.Replace(';', '\n'))); }
 
     protected string Look() { return Player.Look(); }
+
+    // Starts the program as a player does, with the menu up after the 3-second symbol.
+    protected void StartGame()
+    {
+        player.Start();
+        Play("wait 3");
+    }
+
+    protected static bool Shown(string name) { return GameObject.Find(name) != null; }
 }
