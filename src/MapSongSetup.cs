@@ -26,10 +26,11 @@ public class MapSongSetup : MonoBehaviour
 	}
 
 	/// <summary>
-	/// restarting is never reset, so only one restart is scheduled after the first stop.
+	/// Plays the song and clears restarting, so that each stop schedules another restart.
 	/// </summary>
 	private void Init()
 	{
+		restarting = false;
 		GetComponent<AudioSource> ().Play ();
 	}
 }

@@ -44,5 +44,15 @@ public abstract class GameTest : IDisposable
         Play("wait 3");
     }
 
+    // Continues a saved game at that level into the Map.
+    protected void OpenMap(int level, int highestLevel)
+    {
+        PlayerPrefs.SetString("canContinue", "true");
+        PlayerPrefs.SetInt("level", level);
+        PlayerPrefs.SetInt("highestLevel", highestLevel);
+        StartGame();
+        Play("tap 100 490;wait 0.5");
+    }
+
     protected static bool Shown(string name) { return GameObject.Find(name) != null; }
 }
