@@ -647,7 +647,7 @@ public class ScoreKeeperAndMenu : MonoBehaviour {
 			GUI.Box (new Rect (12,200,460,160), "Chained Blocks: "+ numCandies + "\nBonus points: " + bonusPoints + "!!", bonusStyle);
 		}
 		if(Controller.levelComplete) {
-			if(level < 20) {
+			if(level <= 20) {
                 if(!grayOut.activeInHierarchy) {
 	                // Only done once, on the frame the gray overlay first appears, so the Invoke
 	                // and freeze are not repeated each frame.

@@ -1,6 +1,7 @@
 // Stand-in of the Unity engine's physics: plain but real falling boxes, written from the calls
 // that src/ makes. Bodies fall under gravity with linear drag and stop on the first box below
-// them; boxes are axis-aligned and centred on their objects. Not Unity's code.
+// them that they did not already overlap by half their height; boxes are axis-aligned and
+// centred on their objects. Not Unity's code.
 using System;
 using System.Collections.Generic;
 
@@ -70,8 +71,8 @@ namespace UnityEngine
             return Overlap(amin.x, amax.x, bmin.x, bmax.x) && Overlap(amin.y, amax.y, bmin.y, bmax.y) && Overlap(amin.z, amax.z, bmin.z, bmax.z);
         }
 
-        // One step: the lowest bodies move first; a falling box stops on the first box below it that
-        // it did not already overlap, and OnCollisionEnter goes to both objects.
+        // One step: the lowest bodies move first; a falling box stops on the first box below it, and
+        // OnCollisionEnter goes to both objects.
         internal static void Step(float dt)
         {
             List<BoxCollider> boxes = Boxes();
@@ -95,13 +96,15 @@ namespace UnityEngine
                 BoxCollider below = null;
                 if (me != null && move.y < 0)
                 {
-                    float bottom = me.Min.y, best = float.MinValue;
+                    float bottom = me.Min.y, centre = me.transform.position.y, best = float.MinValue;
                     foreach (BoxCollider other in boxes)
                     {
-                        if (other == me || Overlaps(me, other)) continue;
                         Vector3 omin = other.Min, omax = other.Max;
+                        if (other == me || other.transform.position.y >= centre) continue;
                         if (!Overlap(me.Min.x, me.Max.x, omin.x, omax.x) || !Overlap(me.Min.z, me.Max.z, omin.z, omax.z)) continue;
-                        if (omax.y <= bottom + Touch && omax.y >= bottom + move.y && omax.y > best)
+                        // A box below that it overlaps by less than half its height pushes it back out, as
+                        // Unity's solver does; one that it overlaps more deeply is passed through.
+                        if (omax.y <= centre && omax.y >= bottom + move.y && omax.y > best)
                         {
                             best = omax.y;
                             below = other;
