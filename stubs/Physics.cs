@@ -76,6 +76,8 @@ namespace UnityEngine
         internal static void Step(float dt)
         {
             List<BoxCollider> boxes = Boxes();
+            Dictionary<BoxCollider, float> startY = new Dictionary<BoxCollider, float>();
+            foreach (BoxCollider box in boxes) startY[box] = box.transform.position.y;
             List<Rigidbody> bodies = new List<Rigidbody>();
             foreach (GameObject go in EngineHost.objects.ToArray())
                 if (go.activeInHierarchy && go.GetComponent<Rigidbody>() is Rigidbody rb && !rb.isKinematic) bodies.Add(rb);
@@ -100,7 +102,7 @@ namespace UnityEngine
                     foreach (BoxCollider other in boxes)
                     {
                         Vector3 omin = other.Min, omax = other.Max;
-                        if (other == me || other.transform.position.y >= centre) continue;
+                        if (other == me || startY[other] >= startY[me]) continue;
                         if (!Overlap(me.Min.x, me.Max.x, omin.x, omax.x) || !Overlap(me.Min.z, me.Max.z, omin.z, omax.z)) continue;
                         // A box below that it overlaps by less than half its height pushes it back out, as
                         // Unity's solver does; one that it overlaps more deeply is passed through.

@@ -54,5 +54,27 @@ public abstract class GameTest : IDisposable
         Play("tap 100 490;wait 0.5");
     }
 
+    static readonly int[,] StarPixel = { { 180, 560 }, { 380, 460 }, { 180, 360 }, { 380, 260 } };
+
+    // From the map, taps the level's star; the tip (levels 1, 2, 5) is closed first.
+    protected void OpenLevel(int level)
+    {
+        OpenMap(level, level);
+        if (level == 1 || level == 2 || level == 5) Play("tap 225 590");
+        Play("tap " + StarPixel[(level - 1) % 4, 0] + " " + StarPixel[(level - 1) % 4, 1] + ";wait 0.1");
+    }
+
+    protected static ScoreKeeperAndMenu Score { get { return GameObject.FindGameObjectWithTag("candyInterface").GetComponent<ScoreKeeperAndMenu>(); } }
+
+    // Drops a candy of the scene's own prefab into that column, just above that row.
+    protected static GameObject Drop(string color, int column, int row)
+    {
+        GameObject prefab = GameObject.FindGameObjectWithTag("candyInterface").GetComponent<CandySpawnInterface>().availableCandies.Find(c => c.name == color);
+        return UnityEngine.Object.Instantiate(prefab, new Vector3(-2.25f + 0.5f * column, -2.8f + 0.4475f * row, 0), Quaternion.identity);
+    }
+
+    // The screen pixel (origin top left) of a grid cell.
+    protected static string Cell(int column, int row) { return (60 + 40 * column) + " " + Mathf.RoundToInt(626.6f - 35.8f * row); }
+
     protected static bool Shown(string name) { return GameObject.Find(name) != null; }
 }
