@@ -58,11 +58,27 @@ public class GameTests : GameTest
         Assert.All(Shape.candies, c => Assert.Equal(0.3f, c.GetComponent<Rigidbody>().drag));
     }
 
+    // Pushes each new shape to one side, then the other, to keep the pile low, until so many
+    // seconds are left.
+    void PlayUntil(int secondsLeft)
+    {
+        ShapeParent last = null;
+        for (int i = 0; int.Parse(GUI.Drawn.First(g => g.rect.x == 350).text) > secondsLeft; i++)
+        {
+            if (Shape != null && Shape != last)
+            {
+                last = Shape;
+                for (int k = 0; k < 5; k++) Play(i % 2 == 0 ? "key LeftArrow" : "key RightArrow");
+            }
+            Play("wait 0.5");
+        }
+    }
+
     static void AssertSnapped(GameObject candy)
     {
         CandiesScript c = candy.GetComponent<CandiesScript>();
         Assert.Same(candy, Controller.gridPos[c.myGridPos]);
-        Assert.Equal(-2.833f + 0.4475f * (c.myGridPos / 10), candy.transform.position.y, 2);
+        Assert.Equal(RowY[c.myGridPos / 10], candy.transform.position.y, 3);
         Assert.Equal(-2.25f + 0.5f * (c.myGridPos % 10), candy.transform.position.x, 2);
     }
 
@@ -119,17 +135,7 @@ public class GameTests : GameTest
         OpenLevel(1);
         Play("tap 250 585");
         Assert.Contains("Box 350,10,90,60 \"50\"", Look());
-        // Each new shape is pushed to one side, then the other, to keep the pile low.
-        ShapeParent last = null;
-        for (int i = 0; int.Parse(GUI.Drawn.First(g => g.rect.x == 350).text) > 1; i++)
-        {
-            if (Shape != null && Shape != last)
-            {
-                last = Shape;
-                for (int k = 0; k < 5; k++) Play(i % 2 == 0 ? "key LeftArrow" : "key RightArrow");
-            }
-            Play("wait 0.5");
-        }
+        PlayUntil(1);
         Assert.False(Controller.gameOver);
         Play("wait 1.5");
         Assert.Contains("G A M E  O V E R !", Look());
@@ -141,5 +147,62 @@ public class GameTests : GameTest
         Play("wait 8");
         Assert.True(Controller.gameOver);
         Assert.Contains("G A M E  O V E R !", Look());
+    }
+
+    [Fact]
+    public void ReachingTheTargetCompletesTheLevelWithGoldFundsAndTheNextLevel()
+    {
+        OpenLevel(2);
+        for (int column = 0; column < 7; column++)
+        {
+            Drop("Orange", column, 0);
+            Drop("Orange", column, 1);
+        }
+        printed.Clear();
+        Play("wait 1;tap " + Cell(3, 0));
+        Assert.Contains("sound: LevelComplete", printed);
+        string look = Look();
+        Assert.Contains("\"Level Complete!\"", look);
+        Assert.Contains("\"Funds + 100!\"", look);
+        Assert.Equal("g", PlayerPrefs.GetString("LevelStar2"));
+        Assert.Equal(100, PlayerPrefs.GetInt("funds"));
+        Assert.Equal(3, PlayerPrefs.GetInt("level"));
+        Play("tap 235 515;wait 0.1");
+        Assert.Equal("Map", EngineHost.SceneName);
+        Assert.Equal(Position("LevelPositioner3"), Position("Character"));
+    }
+
+    static Vector3 Position(string name) { return GameObject.Find(name).transform.position; }
+
+    [Fact]
+    public void SilverBelowThirtySecondsKeepsGoldAndOnlyLevelTwentyEndsTheGame()
+    {
+        OpenLevel(1);
+        Play("tap 250 585");
+        PlayUntil(29);
+        Score.GainPoints(100);
+        Assert.Equal("s", PlayerPrefs.GetString("LevelStar1"));
+        PlayerPrefs.SetString("LevelStar1", "g");
+        OpenLevel(1);
+        Play("tap 250 585");
+        PlayUntil(29);
+        Score.GainPoints(100);
+        Assert.Equal("g", PlayerPrefs.GetString("LevelStar1"));
+
+        OpenLevel(19);
+        Score.GainPoints(4750);
+        Assert.False(Controller.levelComplete);
+        foreach (GameObject locked in Score.requiredCandiesForWin) Object.Destroy(locked);
+        Play("wait 0.1");
+        Score.GainPoints(0);
+        Play("wait 0.1");
+        Assert.Contains("\"Level Complete!\"", Look());
+
+        OpenLevel(20);
+        Score.GainPoints(5000);
+        Play("wait 0.1");
+        Assert.Contains("\"All Levels Completed!\"", Look());
+        Play("tap 235 515;wait 0.5");
+        Assert.Equal("Start", EngineHost.SceneName);
     }
 }
