@@ -693,9 +693,8 @@ public class ScoreKeeperAndMenu : MonoBehaviour {
 		// The button is drawn and its click consumed before the state checks run, so clicks during
 		// game over, completion or pause are ignored.
 		if(GUI.Button(new Rect(180,710,80,80),""+numAllForOnes,allForOneStyle) && !Controller.gameOver && !Controller.levelComplete && !blackOut.activeInHierarchy) {
-			if(numAllForOnes > 0) {
-				// Toggling charges one use when turning on and, since the count is taken down
-				// either way, turning off with a stock left spends another; only one ability is
+			if(numAllForOnes > 0 && !Controller.allForOneActive) {
+				// Turning on charges one use and turning off refunds it; only one ability is
 				// active at a time and any other active one is refunded.
 				Controller.allForOneActive = !Controller.allForOneActive;
 				if(Controller.bombClearActive) {
@@ -713,7 +712,7 @@ public class ScoreKeeperAndMenu : MonoBehaviour {
 			}
 		}
 		if(GUI.Button(new Rect(280,710,80,80),""+numPluses,plusClearStyle) && !Controller.gameOver && !Controller.levelComplete && !blackOut.activeInHierarchy) {
-			if(numPluses > 0) {
+			if(numPluses > 0 && !Controller.plusClearActive) {
 				Controller.plusClearActive = !Controller.plusClearActive;
 				if(Controller.bombClearActive) {
 					Controller.bombClearActive = false;
@@ -730,7 +729,7 @@ public class ScoreKeeperAndMenu : MonoBehaviour {
 			}
 		}
 		if(GUI.Button(new Rect(380,710,80,80),""+numBombs,bombClearStyle) && !Controller.gameOver && !Controller.levelComplete && !blackOut.activeInHierarchy) {
-			if(numBombs > 0) {
+			if(numBombs > 0 && !Controller.bombClearActive) {
 				Controller.bombClearActive = !Controller.bombClearActive;
 				if(Controller.plusClearActive) {
 					Controller.plusClearActive = false;
