@@ -109,4 +109,173 @@ public class ExtrasTests : GameTest
         Assert.True(pink);
         Assert.Equal("250 of 500", Text(20, 670));
     }
+
+    [Fact]
+    public void LockedCandiesFireARandomPowerWhenTheirChainClearsAndHoldBackCompletion()
+    {
+        OpenLevel(6);
+        Play("tap 250 585");
+        GameObject locked = Score.requiredCandiesForWin[0];
+        string color = locked.name.Replace("(Clone)", "");
+        for (int row = 0; row < 7; row++) Drop(color, 0, row);
+        Play("wait 1.5");
+        Score.GainPoints(1500);
+        Assert.False(Controller.levelComplete);
+        printed.Clear();
+        Play("tap " + Cell(0, 0));
+        Assert.False(locked);
+        Assert.False(Controller.destroyingLocked || Controller.deleting);
+        Assert.Equal(2, printed.Count(line => line == "sound: CandyCrushed"));
+        Assert.True(int.Parse(Text(20, 670).Split(' ')[0]) >= 1500 + 300 + 340);
+        Score.GainPoints(0);
+        Assert.True(Controller.levelComplete);
+    }
+
+    [Fact]
+    public void CookiesCrackOnTheFirstClearBesideThemAndBreakOnTheNextForABonus()
+    {
+        OpenLevel(16);
+        GameObject cookie = EngineHost.Objects.First(go => go.name == "Cookie(Clone)" && go.transform.position.x == -1.75f && go.transform.position.y == -2.84f);
+        for (int column = 2; column < 5; column++) Drop("Pink", column, 0);
+        printed.Clear();
+        Play("wait 1;tap " + Cell(2, 0));
+        Assert.Equal("brokenCookie", cookie.GetComponent<Renderer>().material.name);
+        Assert.Contains("sound: CookieBreak", printed);
+        Assert.True(cookie);
+
+        for (int column = 2; column < 5; column++) Drop("Pink", column, 0);
+        Play("wait 1;tap " + Cell(2, 0));
+        Assert.False(cookie);
+        Assert.Equal("230 of 4000", Text(20, 670));
+        Assert.Contains("Bonus points: 200!!", Look());
+    }
+
+    [Fact]
+    public void PauseFreezesTheGameAndItsMenuResumesResetsQuits()
+    {
+        OpenLevel(2);
+        Play("tap 130 767");
+        Assert.True(Time.timeScale < 1f && Shown("blackOut") && Shown("title") && Controller.paused);
+        Assert.Contains("\"Tutorial\"", Look());
+        Play("tap 130 767");
+        Assert.Equal(1f, Time.timeScale);
+        Assert.False(Shown("blackOut") || Controller.paused);
+        Play("tap 130 767;tap 240 280");
+        Assert.Equal(1f, Time.timeScale);
+        Assert.False(Shown("title"));
+        printed.Clear();
+        Play("tap 130 767;tap 240 380");
+        Assert.Contains("scene: MainGame", printed);
+        Play("tap 130 767;tap 240 480");
+        Assert.Equal("Start", EngineHost.SceneName);
+    }
+
+    [Fact]
+    public void ShopSellsAbilitiesThatTheCompletedLevelKeeps()
+    {
+        PlayerPrefs.SetInt("funds", 500);
+        OpenLevel(2);
+        Play("tap 420 670");
+        Assert.True(Time.timeScale < 1f);
+        Assert.True(Shown("shopHighlight1") && Shown("shopHighlight2"));
+        Assert.Equal("Funds: 500", Text(120, 75));
+        Assert.Equal(new[] { "200", "150", "100" }, new[] { Text(130, 340), Text(240, 340), Text(350, 340) });
+        Play("tap 130 270");
+        Assert.StartsWith("All For One:", Text(20, 480));
+        Play("tap 130 610");
+        Assert.Equal("Purchase complete", Text(20, 480));
+        Assert.Equal("Funds: 300", Text(120, 75));
+        Assert.Equal("1", Text(180, 710));
+        Play("tap 115 605");
+        Assert.DoesNotContain("Box 20,480", Look());
+        Play("tap 240 270");
+        Assert.StartsWith("Line Bomb:", Text(20, 480));
+        Play("tap 350 610");
+        Assert.DoesNotContain("Box 20,480", Look());
+        Play("tap 400 45");
+        Assert.Equal(1f, Time.timeScale);
+        Assert.False(Shown("shopHighlight1"));
+
+        for (int column = 0; column < 7; column++)
+        {
+            Drop("Orange", column, 0);
+            Drop("Orange", column, 1);
+        }
+        Play("wait 1;tap " + Cell(3, 0));
+        Assert.True(Controller.levelComplete);
+        Assert.Equal(1, PlayerPrefs.GetInt("numAllForOnes"));
+    }
+
+    [Fact]
+    public void PurchasesNeedEnoughFunds()
+    {
+        PlayerPrefs.SetInt("funds", 120);
+        OpenLevel(2);
+        Play("tap 420 670;tap 130 270;tap 130 610;wait 0.1");
+        Assert.Equal("You don't have enough funds for that", Text(20, 480));
+        Assert.Equal("Funds: 120", Text(120, 75));
+        Assert.Equal("0", Text(180, 710));
+        Play("tap 115 605;tap 350 270;tap 130 610");
+        Assert.Equal("Purchase complete", Text(20, 480));
+        Assert.Equal("Funds: 20", Text(120, 75));
+        Assert.Equal("1", Text(380, 710));
+    }
+
+    static string Slide()
+    {
+        return string.Join(",", Enumerable.Range(1, 8).Where(i => Shown("Tut_" + i)).Select(i => "Tut_" + i));
+    }
+
+    [Fact]
+    public void TutorialSlidesWalkWithNextBackAndDone()
+    {
+        OpenLevel(1);
+        Assert.Equal("Tut_1", Slide());
+        Play("tap 410 585;tap 410 585;tap 410 585;tap 410 585");
+        Assert.Equal("Tut_5", Slide());
+        Assert.Contains("\"Done\"", Look());
+        Play("tap 140 585");
+        Assert.Equal("Tut_4", Slide());
+        Play("tap 90 585;tap 410 585;tap 410 585;tap 350 585");
+        Assert.Equal("", Slide());
+        Assert.Equal(1f, Time.timeScale);
+
+        OpenLevel(6);
+        Assert.Equal("Tut_6", Slide());
+        Play("tap 410 585;tap 350 585");
+        Assert.Equal("", Slide());
+
+        OpenLevel(15);
+        Assert.Equal("Tut_8", Slide());
+        Play("tap 350 585");
+        Assert.Equal("", Slide());
+
+        Play("tap 130 767;tap 240 580");
+        Assert.Equal("Tut_1", Slide());
+        for (int i = 0; i < 4; i++) Play("tap 410 585");
+        Assert.DoesNotContain("\"Done\"", Look());
+        Play("tap 410 585;tap 410 585;tap 410 585");
+        Assert.Equal("Tut_8", Slide());
+        Play("tap 350 585");
+        Assert.Equal("", Slide());
+        Assert.Equal(1f, Time.timeScale);
+    }
+
+    [Fact]
+    public void MuteInTheGameSilencesMusicAndSounds()
+    {
+        OpenLevel(2);
+        Play("tap 50 767");
+        Assert.True(Camera.main.GetComponent<AudioSource>().mute);
+        Assert.Equal(0f, AudioListener.volume);
+        Assert.Equal("soundOff", GUI.Drawn.First(g => g.rect.x == 20 && g.rect.y == 737).image);
+        for (int column = 0; column < 3; column++) Drop("Pink", column, 0);
+        printed.Clear();
+        Play("wait 1;tap " + Cell(0, 0));
+        Assert.DoesNotContain(printed, line => line.StartsWith("sound:"));
+        Play("tap 50 767");
+        Assert.False(Camera.main.GetComponent<AudioSource>().mute);
+        Assert.Equal(1f, AudioListener.volume);
+        Assert.Equal("soundOn", GUI.Drawn.First(g => g.rect.x == 20 && g.rect.y == 737).image);
+    }
 }
