@@ -60,10 +60,10 @@ public class Controller : MonoBehaviour {
 		string tempUnreported = string.Empty;
 
 		//Report individual achievements
-		//Oranges
+		//Maiden (level 1)
 		if(unreportedAchievements.Contains("-1-"))
 		{
-			Social.ReportProgress("ACHIEVEMENT_ID_ORANGES_SMASHED", 100, (bool success) => {
+			Social.ReportProgress("ACHIEVEMENT_ID_1", 100, (bool success) => {
 				if(!success)
 				{
 					tempUnreported += "-1-";
@@ -71,10 +71,10 @@ public class Controller : MonoBehaviour {
 			});
 		}
 		
-		//Yellows
+		//Military Private (level 5)
 		if(unreportedAchievements.Contains("-2-"))
 		{
-			Social.ReportProgress("ACHIEVEMENT_ID_YELLOWS_SMASHED", 100, (bool success) => {
+			Social.ReportProgress("ACHIEVEMENT_ID_2", 100, (bool success) => {
 				if(!success)
 				{
 					tempUnreported += "-2-";
@@ -82,10 +82,10 @@ public class Controller : MonoBehaviour {
 			});
 		}
 		
-		//Pinks
+		//CEO (level 10)
 		if(unreportedAchievements.Contains("-3-"))
 		{
-			Social.ReportProgress("ACHIEVEMENT_ID_PINKS_SMASHED", 100, (bool success) => {
+			Social.ReportProgress("ACHIEVEMENT_ID_3", 100, (bool success) => {
 				if(!success)
 				{
 					tempUnreported += "-3-";
@@ -93,10 +93,10 @@ public class Controller : MonoBehaviour {
 			});
 		}
 
-		//Greens
+		//Sensei (level 15)
 		if(unreportedAchievements.Contains("-4-"))
 		{
-			Social.ReportProgress("ACHIEVEMENT_ID_GREENS_SMASHED", 100, (bool success) => {
+			Social.ReportProgress("ACHIEVEMENT_ID_4", 100, (bool success) => {
 				if(!success)
 				{
 					tempUnreported += "-4-";
@@ -104,10 +104,10 @@ public class Controller : MonoBehaviour {
 			});
 		}
 
-		//Blues
+		//Architect (level 20)
 		if(unreportedAchievements.Contains("-5-"))
 		{
-			Social.ReportProgress("ACHIEVEMENT_ID_BLUES_SMASHED", 100, (bool success) => {
+			Social.ReportProgress("ACHIEVEMENT_ID_5", 100, (bool success) => {
 				if(!success)
 				{
 					tempUnreported += "-5-";
@@ -115,10 +115,10 @@ public class Controller : MonoBehaviour {
 			});
 		}
 
-		//All For One
+		//All business (more than 120 seconds left)
 		if(unreportedAchievements.Contains("-8-"))
 		{
-			Social.ReportProgress("ACHIEVEMENT_ID_ALL_FOR_ONE_ABILITY_CREATED", 100, (bool success) => {
+			Social.ReportProgress("ACHIEVEMENT_ID_8", 100, (bool success) => {
 				if(!success)
 				{
 					tempUnreported += "-8-";
@@ -126,10 +126,10 @@ public class Controller : MonoBehaviour {
 			});
 		}
 		
-		//Perfect level 1
+		//Money bags
 		if(unreportedAchievements.Contains("-14-"))
 		{
-			Social.ReportProgress("ACHIEVEMENT_ID_PERFECT_LEVEL_ONE", 100, (bool success) => {
+			Social.ReportProgress("ACHIEVEMENT_ID_14", 100, (bool success) => {
 				if(!success)
 				{
 					tempUnreported += "-14-";
@@ -137,10 +137,10 @@ public class Controller : MonoBehaviour {
 			});
 		}
 		
-		//Perfect level 5
+		//Reach
 		if(unreportedAchievements.Contains("-15-"))
 		{
-			Social.ReportProgress("ACHIEVEMENT_ID_PERFECT_LEVEL_FIVE", 100, (bool success) => {
+			Social.ReportProgress("ACHIEVEMENT_ID_15", 100, (bool success) => {
 				if(!success)
 				{
 					tempUnreported += "-15-";
@@ -148,10 +148,10 @@ public class Controller : MonoBehaviour {
 			});
 		}
 		
-		//Perfect level 10
+		//Tycoon
 		if(unreportedAchievements.Contains("-16-"))
 		{
-			Social.ReportProgress("ACHIEVEMENT_ID_PERFECT_LEVEL_TEN", 100, (bool success) => {
+			Social.ReportProgress("ACHIEVEMENT_ID_16", 100, (bool success) => {
 				if(!success)
 				{
 					tempUnreported += "-16-";
@@ -159,11 +159,11 @@ public class Controller : MonoBehaviour {
 			});
 		}
 		
-		//Overall Leaderboard
+		//Level leaderboard
 		if(unreportedAchievements.Contains("-17-"))
 		{
 			int totalPoints = PlayerPrefs.GetInt("leaderboard1");
-			Social.ReportScore(totalPoints, "LEADERBOARD_ID_TOTAL_POINTS", (bool success) => {
+			Social.ReportScore(totalPoints, "LEADERBOARD_ID_1", (bool success) => {
 				if(!success)
 				{
 					tempUnreported += "-17-";
@@ -171,12 +171,12 @@ public class Controller : MonoBehaviour {
 			});
 		}
 		
-		//Single Player Leaderboard
+		//Time-left leaderboard
 		if(unreportedAchievements.Contains("-18-"))
 		{
-			//Gets the absolute high score recorded
+			//Gets the time left, in hundredths of a second, that was stored with the id
 			long highScore = PlayerPrefs.GetInt("leaderboard2");
-			Social.ReportScore(highScore, "LEADERBOARD_ID_POINTS", (bool success) => {
+			Social.ReportScore(highScore, "LEADERBOARD_ID_2", (bool success) => {
 				if(!success)
 				{
 					tempUnreported += "-18-";
@@ -185,10 +185,10 @@ public class Controller : MonoBehaviour {
 		}
 		
 		//Handle Steps
-		//Plus Ability
+		//Silver medals
 		if(unreportedAchievements.Contains("-6-"))
 		{
-			//Finds out how many times the ability was created
+			//Finds out how many times the id was queued
 			int steps = 0;
 			int index = unreportedAchievements.IndexOf("-6-");
 			while(index >= 0)
@@ -197,7 +197,7 @@ public class Controller : MonoBehaviour {
 				index = unreportedAchievements.IndexOf("-6-", index+1);
 			}
 			
-			((PlayGamesPlatform) Social.Active).IncrementAchievement("ACHIEVEMENT_ID_PLUS_ABILITY_CREATED", steps, (bool success) => {
+			((PlayGamesPlatform) Social.Active).IncrementAchievement("ACHIEVEMENT_ID_6", steps, (bool success) => {
 				if(!success)
 				{
 					tempUnreported += "-6-";
@@ -205,10 +205,10 @@ public class Controller : MonoBehaviour {
 			});
 		}
 
-		//Bomb Ability
+		//Gold medals
 		if(unreportedAchievements.Contains("-7-"))
 		{
-			//Finds out how many times the ability was created
+			//Finds out how many times the id was queued
 			int steps = 0;
 			int index = unreportedAchievements.IndexOf("-7-");
 			while(index >= 0)
@@ -217,7 +217,7 @@ public class Controller : MonoBehaviour {
 				index = unreportedAchievements.IndexOf("-7-", index+1);
 			}
 			
-			((PlayGamesPlatform) Social.Active).IncrementAchievement("ACHIEVEMENT_ID_BOMB_ABILITY_CREATED", steps, (bool success) => {
+			((PlayGamesPlatform) Social.Active).IncrementAchievement("ACHIEVEMENT_ID_7", steps, (bool success) => {
 				if(!success)
 				{
 					tempUnreported += "-7-";
@@ -225,10 +225,10 @@ public class Controller : MonoBehaviour {
 			});
 		}
 		
-		//All For One
+		//First-try wins (first tier)
 		if(unreportedAchievements.Contains("-9-"))
 		{
-			//Finds out how many times the ability was used
+			//Finds out how many times the id was queued
 			int steps = 0;
 			int index = unreportedAchievements.IndexOf("-9-");
 			while(index >= 0)
@@ -237,7 +237,7 @@ public class Controller : MonoBehaviour {
 				index = unreportedAchievements.IndexOf("-9-", index+1);
 			}
 
-			((PlayGamesPlatform) Social.Active).IncrementAchievement("ACHIEVEMENT_ID_ALL_FOR_ONE_ABILITY_USED", steps, (bool success) => {
+			((PlayGamesPlatform) Social.Active).IncrementAchievement("ACHIEVEMENT_ID_9", steps, (bool success) => {
 				if(!success)
 				{
 					tempUnreported += "-9-";
@@ -245,10 +245,10 @@ public class Controller : MonoBehaviour {
 			});
 		}
 		
-		//Plus Ability
+		//First-try wins (second tier)
 		if(unreportedAchievements.Contains("-10-"))
 		{
-			//Finds out how many times the ability was used
+			//Finds out how many times the id was queued
 			int steps = 0;
 			int index = unreportedAchievements.IndexOf("-10-");
 			while(index >= 0)
@@ -257,7 +257,7 @@ public class Controller : MonoBehaviour {
 				index = unreportedAchievements.IndexOf("-10-", index+1);
 			}
 			
-			((PlayGamesPlatform) Social.Active).IncrementAchievement("ACHIEVEMENT_ID_PLUS_ABILITY_USED", steps, (bool success) => {
+			((PlayGamesPlatform) Social.Active).IncrementAchievement("ACHIEVEMENT_ID_10", steps, (bool success) => {
 				if(!success)
 				{
 					tempUnreported += "-10-";
@@ -265,10 +265,10 @@ public class Controller : MonoBehaviour {
 			});
 		}
 		
-		//Bomb Ability
+		//First-try wins (third tier)
 		if(unreportedAchievements.Contains("-11-"))
 		{
-			//Finds out how many times the ability was used
+			//Finds out how many times the id was queued
 			int steps = 0;
 			int index = unreportedAchievements.IndexOf("-11-");
 			while(index >= 0)
@@ -277,7 +277,7 @@ public class Controller : MonoBehaviour {
 				index = unreportedAchievements.IndexOf("-11-", index+1);
 			}
 			
-			((PlayGamesPlatform) Social.Active).IncrementAchievement("ACHIEVEMENT_ID_BOMB_ABILITY_USED", steps, (bool success) => {
+			((PlayGamesPlatform) Social.Active).IncrementAchievement("ACHIEVEMENT_ID_11", steps, (bool success) => {
 				if(!success)
 				{
 					tempUnreported += "-11-";
@@ -285,10 +285,10 @@ public class Controller : MonoBehaviour {
 			});
 		}
 		
-		//Level Slowed
+		//First-try wins (fourth tier)
 		if(unreportedAchievements.Contains("-12-"))
 		{
-			//Finds out how many times the level was slowed
+			//Finds out how many times the id was queued
 			int steps = 0;
 			int index = unreportedAchievements.IndexOf("-12-");
 			while(index >= 0)
@@ -297,7 +297,7 @@ public class Controller : MonoBehaviour {
 				index = unreportedAchievements.IndexOf("-12-", index+1);
 			}
 			
-			((PlayGamesPlatform) Social.Active).IncrementAchievement("ACHIEVEMENT_ID_LEVEL_SLOWED", steps, (bool success) => {
+			((PlayGamesPlatform) Social.Active).IncrementAchievement("ACHIEVEMENT_ID_12", steps, (bool success) => {
 				if(!success)
 				{
 					tempUnreported += "-12-";
@@ -305,10 +305,10 @@ public class Controller : MonoBehaviour {
 			});
 		}
 		
-		//Hints Used
+		//Levels beaten without abilities
 		if(unreportedAchievements.Contains("-13-"))
 		{
-			//Finds out how many times a hint was used
+			//Finds out how many times the id was queued
 			int steps = 0;
 			int index = unreportedAchievements.IndexOf("-13-");
 			while(index >= 0)
@@ -317,7 +317,7 @@ public class Controller : MonoBehaviour {
 				index = unreportedAchievements.IndexOf("-13-", index+1);
 			}
 			
-			((PlayGamesPlatform) Social.Active).IncrementAchievement("ACHIEVEMENT_ID_HINTS_USED", steps, (bool success) => {
+			((PlayGamesPlatform) Social.Active).IncrementAchievement("ACHIEVEMENT_ID_13", steps, (bool success) => {
 				if(!success)
 				{
 					tempUnreported += "-13-";
@@ -325,12 +325,9 @@ public class Controller : MonoBehaviour {
 			});
 		}
 
-		// The callbacks add failed ids to tempUnreported. The stored string is only overwritten
-		// when tempUnreported is non-empty when this line runs.
-		if(tempUnreported != string.Empty)
-		{
-			PlayerPrefs.SetString("unreportedAchievements", tempUnreported);
-		}
+		// The callbacks add failed ids to tempUnreported; what failed is stored back, or " " (no
+		// unreported achievements) when nothing did.
+		PlayerPrefs.SetString("unreportedAchievements", tempUnreported != string.Empty ? tempUnreported : " ");
 	}
 
 	public static float SetDrag()

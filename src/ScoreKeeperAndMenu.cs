@@ -454,7 +454,8 @@ public class ScoreKeeperAndMenu : MonoBehaviour {
 
 	/// <summary>
 	/// Offline counterpart of CompleteAchievements: applies the same thresholds and counters but
-	/// only queues ids, including both leaderboard entries unconditionally.
+	/// only queues ids, including both leaderboard entries unconditionally, with the two scores
+	/// stored for the later report.
 	/// </summary>
 	void SaveAchievements() {
 		if(level == 1) { //Maiden
@@ -530,7 +531,9 @@ public class ScoreKeeperAndMenu : MonoBehaviour {
 		}
 
 		SaveAchievement("-17-");
+		PlayerPrefs.SetInt("leaderboard1",level);
 		SaveAchievement("-18-");
+		PlayerPrefs.SetInt("leaderboard2",Mathf.RoundToInt(timer * 100.0F));
 	}
 
 	void TurnOffTut() {

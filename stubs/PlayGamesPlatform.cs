@@ -37,6 +37,8 @@ namespace GooglePlayGames
             callback(authenticated);
         }
 
+        public void SignOut() { authenticated = false; }
+
         public void ReportProgress(string achievementID, double value, Action<bool> callback)
         {
             if (authenticated) progress[achievementID] = Math.Max(value, progress.GetValueOrDefault(achievementID));

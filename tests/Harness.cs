@@ -26,6 +26,13 @@ public abstract class GameTest : IDisposable
         Controller.gameOver = Controller.levelComplete = Controller.paused = Controller.deleting = false;
         Controller.destroyingLocked = Controller.abilityUsed = false;
         Controller.allForOneActive = Controller.plusClearActive = Controller.bombClearActive = false;
+        GooglePlayGames.PlayGamesPlatform.SignInFails = false;
+        GooglePlayGames.PlayGamesPlatform games = GooglePlayGames.PlayGamesPlatform.Activate();
+        games.SignOut();
+        games.progress.Clear();
+        games.increments.Clear();
+        games.scores.Clear();
+        Environment.SetEnvironmentVariable("PRIVACY_URL", null);
         Array.Clear(Controller.gridPos, 0, Controller.gridPos.Length);
         Controller.destroyList.Clear();
     }
