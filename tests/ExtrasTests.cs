@@ -196,12 +196,7 @@ public class ExtrasTests : GameTest
         Assert.Equal(1f, Time.timeScale);
         Assert.False(Shown("shopHighlight1"));
 
-        for (int column = 0; column < 7; column++)
-        {
-            Drop("Orange", column, 0);
-            Drop("Orange", column, 1);
-        }
-        Play("wait 1;tap " + Cell(3, 0));
+        ClearFourteen();
         Assert.True(Controller.levelComplete);
         Assert.Equal(1, PlayerPrefs.GetInt("numAllForOnes"));
     }

@@ -153,13 +153,8 @@ public class GameTests : GameTest
     public void ReachingTheTargetCompletesTheLevelWithGoldFundsAndTheNextLevel()
     {
         OpenLevel(2);
-        for (int column = 0; column < 7; column++)
-        {
-            Drop("Orange", column, 0);
-            Drop("Orange", column, 1);
-        }
         printed.Clear();
-        Play("wait 1;tap " + Cell(3, 0));
+        ClearFourteen();
         Assert.Contains("sound: LevelComplete", printed);
         string look = Look();
         Assert.Contains("\"Level Complete!\"", look);

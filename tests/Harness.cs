@@ -83,6 +83,17 @@ public abstract class GameTest : IDisposable
     // The centre of each of the 17 rows, as CandiesScript.SetGridPosition snaps them.
     protected static readonly float[] RowY = { -2.833f, -2.386f, -1.939f, -1.491f, -1.04f, -0.593f, -0.143f, 0.304f, 0.75f, 1.198f, 1.648f, 2.096f, 2.543f, 2.991f, 3.438f, 3.886f, 4.333f };
 
+    // Clears a chain of fourteen oranges, which scores 315 and completes level 2.
+    protected void ClearFourteen()
+    {
+        for (int column = 0; column < 7; column++)
+        {
+            Drop("Orange", column, 0);
+            Drop("Orange", column, 1);
+        }
+        Play("wait 1;tap " + Cell(3, 0));
+    }
+
     // The screen pixel (origin top left) of a grid cell.
     protected static string Cell(int column, int row) { return (60 + 40 * column) + " " + Mathf.RoundToInt(626.6f - 35.8f * row); }
 

@@ -79,12 +79,7 @@ public class SignInTests : GameTest
     void CompleteLevelTwo()
     {
         OpenLevel(2);
-        for (int column = 0; column < 7; column++)
-        {
-            Drop("Orange", column, 0);
-            Drop("Orange", column, 1);
-        }
-        Play("wait 1;tap " + Cell(3, 0));
+        ClearFourteen();
         Assert.True(Controller.levelComplete);
     }
 
