@@ -38,7 +38,7 @@ public static class Scenes
         return source;
     }
 
-    static GameObject Camera(float x, float y, float musicSeconds)
+    static GameObject MainCamera(float x, float y, float musicSeconds)
     {
         GameObject cam = Make("Main Camera", x, y, -10f);
         cam.tag = "MainCamera";
@@ -57,7 +57,7 @@ public static class Scenes
     static void BuildStart()
     {
         // The menu's music plays from the start, as the scene's camera source would on awake.
-        Camera(0, 0, 600f).GetComponent<AudioSource>().Play();
+        MainCamera(0, 0, 600f).GetComponent<AudioSource>().Play();
         GameObject audioPlayer = Make("ButtonSound", 0, 0);
         Sound(audioPlayer);
         StartMenu menu = Make("StartMenu", 0, 0).AddComponent<StartMenu>();
@@ -93,7 +93,7 @@ public static class Scenes
 
     static void BuildMap()
     {
-        GameObject cam = Camera(10f, 0f, 30f);
+        GameObject cam = MainCamera(10f, 0f, 30f);
         cam.AddComponent<MapSongSetup>();
         GameObject character = Sprite("Character", 0, 0, -1f);
         MapCharController map = character.AddComponent<MapCharController>();
@@ -151,7 +151,7 @@ public static class Scenes
 
     static void BuildMainGame()
     {
-        GameObject cam = Camera(0, 0, 90f);
+        GameObject cam = MainCamera(0, 0, 90f);
         ChooseGameSong song = cam.AddComponent<ChooseGameSong>();
         song.song1 = new AudioClip("song1", 90f);
         song.song2 = new AudioClip("song2", 90f);
