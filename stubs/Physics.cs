@@ -65,12 +65,6 @@ namespace UnityEngine
 
         static bool Overlap(float aMin, float aMax, float bMin, float bMax) { return aMin < bMax - Touch && aMax > bMin + Touch; }
 
-        static bool Overlaps(BoxCollider a, BoxCollider b)
-        {
-            Vector3 amin = a.Min, amax = a.Max, bmin = b.Min, bmax = b.Max;
-            return Overlap(amin.x, amax.x, bmin.x, bmax.x) && Overlap(amin.y, amax.y, bmin.y, bmax.y) && Overlap(amin.z, amax.z, bmin.z, bmax.z);
-        }
-
         // One step: the lowest bodies move first; a falling box stops on the first box below it, and
         // OnCollisionEnter goes to both objects.
         internal static void Step(float dt)

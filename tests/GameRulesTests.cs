@@ -24,7 +24,7 @@ public class GameRulesTests : GameTest
         int before = 0;
         int[] sizes = { 3, 6, 11, 16, 26, 51 };
         int[] gains = { 15, 60 + 10, 135 + 90, 210 + 220, 360 + 630, 735 + 1840 };
-        GameObject prefab = GameObject.FindGameObjectWithTag("candyInterface").GetComponent<CandySpawnInterface>().availableCandies[0];
+        GameObject prefab = Candies.availableCandies[0];
         for (int i = 0; i < sizes.Length; i++)
         {
             for (int n = 0; n < sizes[i]; n++)
@@ -57,7 +57,7 @@ public class GameRulesTests : GameTest
     public void TargetsAreQuadraticUpToFiveThenRiseBy250FromLevelSix()
     {
         OpenLevel(3);
-        LevelDesigns designs = GameObject.FindGameObjectWithTag("candyInterface").GetComponent<LevelDesigns>();
+        LevelDesigns designs = Score.GetComponent<LevelDesigns>();
         foreach ((int level, int target) in new[] { (1, 100), (4, 850), (5, 1300), (6, 1500), (13, 3250), (20, 5000), (21, 22100) })
             Assert.Equal(target, designs.CheckLevelDesign(level));
     }

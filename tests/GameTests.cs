@@ -19,7 +19,7 @@ public class GameTests : GameTest
         Assert.DoesNotContain("Box 350,10,90,60", look);
         Assert.True(Time.timeScale < 1f);
         Assert.True(Shown("BG2"));
-        Assert.Equal(3, GameObject.FindGameObjectWithTag("candyInterface").GetComponent<CandySpawnInterface>().availableCandies.Count);
+        Assert.Equal(3, Candies.availableCandies.Count);
         GameObject locked = Score.requiredCandiesForWin.Single();
         Assert.Equal(new Vector3(-2.25f, 0.29f, 0f), locked.transform.position);
         Assert.NotNull(locked.transform.Find("rockSquare(Clone)"));
@@ -167,7 +167,6 @@ public class GameTests : GameTest
         Assert.Equal(Position("LevelPositioner3"), Position("Character"));
     }
 
-    static Vector3 Position(string name) { return GameObject.Find(name).transform.position; }
 
     [Fact]
     public void SilverBelowThirtySecondsKeepsGoldAndOnlyLevelTwentyEndsTheGame()

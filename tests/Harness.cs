@@ -71,12 +71,16 @@ public abstract class GameTest : IDisposable
         Play("tap " + StarPixel[(level - 1) % 4, 0] + " " + StarPixel[(level - 1) % 4, 1] + ";wait 0.1");
     }
 
-    protected static ScoreKeeperAndMenu Score { get { return GameObject.FindGameObjectWithTag("candyInterface").GetComponent<ScoreKeeperAndMenu>(); } }
+    static GameObject CandyInterface { get { return GameObject.FindGameObjectWithTag("candyInterface"); } }
+    protected static ScoreKeeperAndMenu Score { get { return CandyInterface.GetComponent<ScoreKeeperAndMenu>(); } }
+    protected static CandySpawnInterface Candies { get { return CandyInterface.GetComponent<CandySpawnInterface>(); } }
+
+    protected static Vector3 Position(string name) { return GameObject.Find(name).transform.position; }
 
     // Drops a candy of the scene's own prefab into that column, just above that row.
     protected static GameObject Drop(string color, int column, int row)
     {
-        GameObject prefab = GameObject.FindGameObjectWithTag("candyInterface").GetComponent<CandySpawnInterface>().availableCandies.Find(c => c.name == color);
+        GameObject prefab = Candies.availableCandies.Find(c => c.name == color);
         return UnityEngine.Object.Instantiate(prefab, new Vector3(-2.25f + 0.5f * column, -2.8f + 0.4475f * row, 0), Quaternion.identity);
     }
 

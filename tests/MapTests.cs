@@ -4,7 +4,6 @@ using Xunit;
 
 public class MapTests : GameTest
 {
-    static Vector3 Position(string name) { return GameObject.Find(name).transform.position; }
 
     [Fact]
     public void CharacterStandsAtTheSavedLevelAndStarsShowTheirMedals()
