@@ -39,8 +39,10 @@ public class Player
         string[] w = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
         if (w.Length == 0 || EngineHost.QuitRequested) return;
         float[] n = new float[w.Length - 1];
-        for (int i = 1; i < w.Length && w[0] != "key"; i++) n[i - 1] = float.Parse(w[i], CultureInfo.InvariantCulture);
-        switch (w[0])
+        bool numbers = true;
+        for (int i = 1; i < w.Length && w[0] != "key"; i++) numbers &= float.TryParse(w[i], NumberStyles.Float, CultureInfo.InvariantCulture, out n[i - 1]);
+        // A word that isn't a number makes the line unknown.
+        switch (numbers ? w[0] : "")
         {
             case "tap":
                 Swipe(n[0], n[1], n[0], n[1], 0);

@@ -140,11 +140,15 @@ public static class Scenes
         return EngineHost.Prefab(candy);
     }
 
+    // The shape's flat box stands 2 units above its pivot, above every cell that its candies or
+    // rotation probes reach, so that candies dropped faster than their parent never meet it; the
+    // parent trails them and comes to rest on the top candy of its column.
     static GameObject Shape<T>(string name) where T : ShapeParent
     {
         GameObject shape = Make(name, 0, 0);
         shape.AddComponent<Rigidbody>();
         Box(shape, 0.1f, 0.02f);
+        shape.GetComponent<BoxCollider>().center = new Vector3(0, 2f, 0);
         shape.AddComponent<T>();
         return EngineHost.Prefab(shape);
     }
@@ -194,7 +198,9 @@ public static class Scenes
         }
 
         GameObject cookie = Sprite("Cookie", 0, 0);
-        Box(cookie, 0.48f, 0.4475f);
+        // 0.48 high, so that a candy snapped onto any cookie row of LevelDesigns finds under 0.23 of
+        // room below it and stays put.
+        Box(cookie, 0.48f, 0.48f);
         cookie.AddComponent<CookieScript>().brokenCookie = new Material("brokenCookie");
         score.Cookie = EngineHost.Prefab(cookie);
         score.rockSquare = EngineHost.Prefab(Sprite("rockSquare", 0, 0));

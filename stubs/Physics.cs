@@ -1,7 +1,7 @@
 // Stand-in of the Unity engine's physics: plain but real falling boxes, written from the calls
 // that src/ makes. Bodies fall under gravity with linear drag and stop on the first box below
-// them that they did not already overlap by half their height; boxes are axis-aligned and
-// centred on their objects. Not Unity's code.
+// them that they did not already overlap by half their height; boxes are axis-aligned, at their
+// object's position plus the collider's center (not turned with the object). Not Unity's code.
 using System;
 using System.Collections.Generic;
 
@@ -29,9 +29,11 @@ namespace UnityEngine
     public sealed class BoxCollider : Collider
     {
         public Vector3 size = new Vector3(1, 1, 1);
+        public Vector3 center;
 
-        internal Vector3 Min { get { return transform.position - size * 0.5f; } }
-        internal Vector3 Max { get { return transform.position + size * 0.5f; } }
+        internal Vector3 Centre { get { return transform.position + center; } }
+        internal Vector3 Min { get { return Centre - size * 0.5f; } }
+        internal Vector3 Max { get { return Centre + size * 0.5f; } }
     }
 
     public struct RaycastHit
@@ -71,11 +73,11 @@ namespace UnityEngine
         {
             List<BoxCollider> boxes = Boxes();
             Dictionary<BoxCollider, float> startY = new Dictionary<BoxCollider, float>();
-            foreach (BoxCollider box in boxes) startY[box] = box.transform.position.y;
+            foreach (BoxCollider box in boxes) startY[box] = box.Centre.y;
             List<Rigidbody> bodies = new List<Rigidbody>();
             foreach (GameObject go in EngineHost.objects.ToArray())
                 if (go.activeInHierarchy && go.GetComponent<Rigidbody>() is Rigidbody rb && !rb.isKinematic) bodies.Add(rb);
-            bodies.Sort((a, b) => a.transform.position.y.CompareTo(b.transform.position.y));
+            bodies.Sort((a, b) => Height(a).CompareTo(Height(b)));
 
             HashSet<(BoxCollider, BoxCollider)> touching = new HashSet<(BoxCollider, BoxCollider)>();
             List<(BoxCollider, BoxCollider)> entered = new List<(BoxCollider, BoxCollider)>();
@@ -92,7 +94,7 @@ namespace UnityEngine
                 BoxCollider below = null;
                 if (me != null && move.y < 0)
                 {
-                    float bottom = me.Min.y, centre = me.transform.position.y, best = float.MinValue;
+                    float bottom = me.Min.y, centre = me.Centre.y, best = float.MinValue;
                     foreach (BoxCollider other in boxes)
                     {
                         Vector3 omin = other.Min, omax = other.Max;
@@ -125,6 +127,12 @@ namespace UnityEngine
                 Send(a, b);
                 Send(b, a);
             }
+        }
+
+        static float Height(Rigidbody rb)
+        {
+            BoxCollider box = rb.GetComponent<BoxCollider>();
+            return box != null ? box.Centre.y : rb.transform.position.y;
         }
 
         static void Send(BoxCollider to, BoxCollider other)

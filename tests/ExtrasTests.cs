@@ -151,6 +151,20 @@ public class ExtrasTests : GameTest
     }
 
     [Fact]
+    public void CandiesSettleOnCookies()
+    {
+        OpenLevel(20);
+        GameObject candy = Drop("Orange", 3, 6);
+        Play("wait 1");
+        for (int frame = 0; frame < 25; frame++)
+        {
+            Play("wait 0.02");
+            Assert.True(candy.GetComponent<Rigidbody>().isKinematic);
+            Assert.Same(candy, Controller.gridPos[63]);
+        }
+    }
+
+    [Fact]
     public void PauseFreezesTheGameAndItsMenuResumesResetsQuits()
     {
         OpenLevel(2);

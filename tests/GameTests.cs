@@ -54,8 +54,23 @@ public class GameTests : GameTest
         Vector3[] before = Shape.candies.Select(c => c.transform.position).ToArray();
         Play("tap 310 670");
         Assert.NotEqual(before, Shape.candies.Select(c => c.transform.position).ToArray());
-        Play("key Space");
-        Assert.All(Shape.candies, c => Assert.Equal(0.3f, c.GetComponent<Rigidbody>().drag));
+
+        OpenLevel(2);
+        DropAtOnce("key Space");
+        DropAtOnce("swipe 240 200 240 400");
+    }
+
+    // Drops the shape that has just spawned with the command, then waits for the next one: no game
+    // over, and every candy of the dropped shape snapped into the grid.
+    void DropAtOnce(string command)
+    {
+        ShapeParent dropped = Shape;
+        Play(command);
+        GameObject[] candies = dropped.candies.ToArray();
+        for (int i = 0; i < 300 && ReferenceEquals(Shape, dropped); i++) Play("wait 0.02");
+        Assert.False(Controller.gameOver);
+        Assert.False(ReferenceEquals(Shape, dropped));
+        Assert.All(candies, AssertSnapped);
     }
 
     // Pushes each new shape to one side, then the other, to keep the pile low, until so many
