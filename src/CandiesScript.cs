@@ -79,21 +79,21 @@ public class CandiesScript : MonoBehaviour {
 								//Handle chaining situation
 								if(Controller.allForOneActive)
 								{
+									Controller.abilityUsed = true;
 									Controller.CreateAllForOneList(gameObject);
 									hasBeenMarkedForDestroy = true;
-									Controller.abilityUsed = true;
 								}
 								else if(Controller.plusClearActive)
 								{
+									Controller.abilityUsed = true;
 									Controller.CreatePlusClearList(gameObject);
 									hasBeenMarkedForDestroy = true;
-									Controller.abilityUsed = true;
 								}
 								else if(Controller.bombClearActive)
 								{
+									Controller.abilityUsed = true;
 									Controller.CreateBombClearList(gameObject);
 									hasBeenMarkedForDestroy = true;
-									Controller.abilityUsed = true;
 								}
 								else
 								{

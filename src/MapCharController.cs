@@ -129,6 +129,7 @@ public class MapCharController : MonoBehaviour
 			currentStage = 5;
 			Cam.transform.position = GetLocation(5);
 			SetActiveStageNumber("five");
+			ArrowDown.SetActive(false);
 		}
 	}
 

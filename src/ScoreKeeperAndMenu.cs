@@ -205,10 +205,11 @@ public class ScoreKeeperAndMenu : MonoBehaviour {
 
 	/// <summary>
 	/// Finishes the level only when every entry in requiredCandiesForWin has been destroyed (Unity
-	/// reports destroyed objects as null); an empty list counts as complete.
+	/// reports destroyed objects as null); an empty list counts as complete. Once the level is
+	/// complete, a further call (such as a chain's bonus after its points) does nothing.
 	/// </summary>
 	void CompleteLevel() {
-		bool complete = true;
+		bool complete = !Controller.levelComplete;
 		for (int i = 0; i < requiredCandiesForWin.Count; i++) {
 			if(requiredCandiesForWin[i] != null) {
 				complete = false;

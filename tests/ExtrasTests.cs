@@ -49,6 +49,21 @@ public class ExtrasTests : GameTest
     }
 
     [Fact]
+    public void ALevelWonByAnAbilityIsNotBeatenWithoutAbilitiesButTheNextLevelIs()
+    {
+        OpenLevelWithCharges(2, 1, 0, 0);
+        Score.GainPoints(200);
+        for (int column = 0; column < 3; column++) Drop("Orange", column, 0);
+        Play("wait 1;tap 220 750;tap " + Cell(0, 0));
+        Assert.True(Controller.levelComplete);
+        Assert.DoesNotContain("-13-", PlayerPrefs.GetString("unreportedAchievements"));
+
+        OpenLevel(3);
+        Score.GainPoints(10000);
+        Assert.Contains("-13-", PlayerPrefs.GetString("unreportedAchievements"));
+    }
+
+    [Fact]
     public void TurningAnAbilityOffRefundsItAndOnlyOneIsOnAtATime()
     {
         OpenLevelWithCharges(3, 2, 1, 0);

@@ -169,14 +169,17 @@ public class GameTests : GameTest
     {
         OpenLevel(2);
         printed.Clear();
+        // With most of the target scored, the chain's own points cross it and its bonus follows.
+        Score.GainPoints(200);
         ClearFourteen();
-        Assert.Contains("sound: LevelComplete", printed);
+        Assert.Equal(1, printed.Count(line => line == "sound: LevelComplete"));
         string look = Look();
         Assert.Contains("\"Level Complete!\"", look);
         Assert.Contains("\"Funds + 100!\"", look);
         Assert.Equal("g", PlayerPrefs.GetString("LevelStar2"));
         Assert.Equal(100, PlayerPrefs.GetInt("funds"));
         Assert.Equal(3, PlayerPrefs.GetInt("level"));
+        Assert.Equal("", PlayerPrefs.GetString("LevelStar3"));
         Play("tap 235 515;wait 0.1");
         Assert.Equal("Map", EngineHost.SceneName);
         Assert.Equal(Position("LevelPositioner3"), Position("Character"));

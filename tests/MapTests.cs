@@ -36,6 +36,8 @@ public class MapTests : GameTest
 
         OpenMap(20, 20);
         Assert.Equal(-44f, Camera.main.transform.position.y);
+        Assert.True(Shown("Five"));
+        Assert.False(Shown("ArrowDown"));
         Assert.DoesNotContain("Button 42,650,60,140", Look());
         Assert.Contains("Button 42,15,60,140", Look());
     }
