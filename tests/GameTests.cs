@@ -69,7 +69,7 @@ public class GameTests : GameTest
         GameObject[] candies = dropped.candies.ToArray();
         for (int i = 0; i < 300 && ReferenceEquals(Shape, dropped); i++) Play("wait 0.02");
         Assert.False(Controller.gameOver);
-        Assert.False(ReferenceEquals(Shape, dropped));
+        Assert.NotSame(dropped, Shape);
         Assert.All(candies, AssertSnapped);
     }
 
