@@ -38,10 +38,13 @@ public class Player
     {
         string[] w = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
         if (w.Length == 0 || EngineHost.QuitRequested) return;
+        int words = w[0] == "tap" ? 2 : w[0] == "swipe" ? 4 : w[0] == "wait" || w[0] == "key" ? 1 : 0;
         float[] n = new float[w.Length - 1];
-        bool numbers = true;
+        bool numbers = w.Length > words;
         for (int i = 1; i < w.Length && w[0] != "key"; i++) numbers &= float.TryParse(w[i], NumberStyles.Float, CultureInfo.InvariantCulture, out n[i - 1]);
-        // A word that isn't a number makes the line unknown.
+        KeyCode key = KeyCode.None;
+        if (w[0] == "key") numbers = numbers && Enum.TryParse(w[1], out key);
+        // Too few words, a word that isn't a number, or a key that isn't one makes the line unknown.
         switch (numbers ? w[0] : "")
         {
             case "tap":
@@ -51,7 +54,7 @@ public class Player
                 Swipe(n[0], n[1], n[2], n[3], 5);
                 break;
             case "key":
-                Input.SimulateKey((KeyCode)Enum.Parse(typeof(KeyCode), w[1]));
+                Input.SimulateKey(key);
                 EngineHost.Frame();
                 EngineHost.Frame();
                 break;
