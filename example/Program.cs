@@ -41,9 +41,8 @@ public class Player
         int words = w[0] == "tap" ? 2 : w[0] == "swipe" ? 4 : w[0] == "wait" || w[0] == "key" ? 1 : 0;
         float[] n = new float[w.Length - 1];
         bool numbers = w.Length > words;
-        for (int i = 1; i < w.Length && w[0] != "key"; i++) numbers &= float.TryParse(w[i], NumberStyles.Float, CultureInfo.InvariantCulture, out n[i - 1]);
         KeyCode key = KeyCode.None;
-        if (w[0] == "key") numbers = numbers && Enum.TryParse(w[1], out key);
+        for (int i = 1; i < w.Length; i++) numbers &= w[0] == "key" ? Enum.TryParse(w[i], out key) : float.TryParse(w[i], NumberStyles.Float, CultureInfo.InvariantCulture, out n[i - 1]);
         // Too few words, a word that isn't a number, or a key that isn't one makes the line unknown.
         switch (numbers ? w[0] : "")
         {
