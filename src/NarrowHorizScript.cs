@@ -136,9 +136,9 @@ public class NarrowHorizScript : ShapeParent {
 				candy3.transform.position = new Vector3(transform.position.x + 0.25f, transform.position.y, transform.position.z);
 				candy4.transform.position = new Vector3(transform.position.x + 0.25f, transform.position.y - 0.5f, transform.position.z);
 				transform.Rotate(0,0,90);
-				// The pivot moves by a quarter cell after turning so the next orientation's
-				// offsets line up: from x at origin it goes to (0.25, 0.25).
-				transform.position = new Vector3(transform.position.x + 0.25f, transform.position.y + 0.25f, transform.position.z);
+				// The pivot moves onto candy3 after turning so the next orientation turns about it:
+				// from x at origin it goes to (0.25, 0).
+				transform.position = new Vector3(transform.position.x + 0.25f, transform.position.y, transform.position.z);
 				
 				SwitchOrder();
 			}
@@ -179,8 +179,8 @@ public class NarrowHorizScript : ShapeParent {
 				candy4.transform.position = new Vector3(transform.position.x - 0.25f, transform.position.y + 0.5f, transform.position.z);
 				transform.Rotate(0,0,90);
 				// Mirror of the order 1 turn: candies stand vertically at X - 0.25 with candy1
-				// lowest, and the pivot shifts by (-0.25, -0.25).
-				transform.position = new Vector3(transform.position.x - 0.25f, transform.position.y - 0.25f, transform.position.z);
+				// lowest, and the pivot shifts by -0.25 on X onto candy3.
+				transform.position = new Vector3(transform.position.x - 0.25f, transform.position.y, transform.position.z);
 				
 				SwitchOrder();
 			}

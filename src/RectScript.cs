@@ -327,8 +327,8 @@ public class RectScript : ShapeParent
                     candy2.transform.position = location2;
                     candy3.transform.position = location3;
                     candy4.transform.position = location4;
-                    candy5.transform.position = new Vector3(transform.position.x + .75f, transform.position.y + .75f, transform.position.z);
-                    candy6.transform.position = new Vector3(transform.position.x + .25f, transform.position.y + .75f, transform.position.z);
+                    candy5.transform.position = new Vector3(transform.position.x + .25f, transform.position.y + .75f, transform.position.z);
+                    candy6.transform.position = new Vector3(transform.position.x + .75f, transform.position.y + .75f, transform.position.z);
                     transform.Rotate(0f, 0f, 90f);
                     transform.position = new Vector3(transform.position.x + .5f, transform.position.y, transform.position.z);
                     SwitchOrder();

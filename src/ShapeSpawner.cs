@@ -45,6 +45,9 @@ public class ShapeSpawner : MonoBehaviour
         {
             init = false;
             Init();
+            // The new shape makes its candies in its Start, on the next frame, so input waits
+            // until then.
+            return;
         }
 
         if (!Controller.levelComplete)
@@ -59,7 +62,7 @@ public class ShapeSpawner : MonoBehaviour
                 {
                     moveLeft = true;
                 }
-                if (Input.GetKeyDown(KeyCode.Space))
+                if (Input.GetKeyDown(KeyCode.Space) && objectTracker)
                 {
                     // Space, like a downward swipe, sets the parent drag to 1 as well as lowering
                     // the drag of each candy.
@@ -184,17 +187,16 @@ public class ShapeSpawner : MonoBehaviour
                                     }
                                 }
                             }
-
-                            // This check sits inside the Moved branch, where the phase is always
-                            // Moved, so it never matches; the swipe flags are cleared by the next
-                            // Began instead.
-                            if (touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled)
-                            {
-                                horizontalSwiping = false;
-                                verticalSwiping = false;
-                                fpSet = false;
-                            }
                         }
+                    }
+
+                    // A touch that ends, wherever it ends, clears the start point, so a later drag
+                    // that begins in the button area is not read against it.
+                    if (touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled)
+                    {
+                        horizontalSwiping = false;
+                        verticalSwiping = false;
+                        fpSet = false;
                     }
                 }
                 

@@ -50,6 +50,9 @@ public class GameTests : GameTest
         Assert.Equal(x, MinX);
         for (int i = 0; i < 6; i++) Play("key LeftArrow");
         Assert.Equal(-2.25f, MinX);
+        // A drag that starts in the button area is no swipe, whatever touch came before it.
+        Play("tap 100 300;swipe 400 780 400 300");
+        Assert.Equal(-2.25f, MinX);
 
         Vector3[] before = Shape.candies.Select(c => c.transform.position).ToArray();
         Play("tap 310 670");
@@ -60,15 +63,25 @@ public class GameTests : GameTest
         DropAtOnce("swipe 240 200 240 400");
     }
 
-    // Drops the shape that has just spawned with the command, then waits for the next one: no game
-    // over, and every candy of the dropped shape snapped into the grid.
+    // Drops the shape that has just spawned with the command, then waits for the next one, with
+    // Space and the left arrow pressed in each frame while there is none, up to the frame that
+    // makes it: no game over, no error, and every candy of the dropped shape snapped into the grid.
     void DropAtOnce(string command)
     {
         ShapeParent dropped = Shape;
         Play(command);
         GameObject[] candies = dropped.candies.ToArray();
-        for (int i = 0; i < 300 && ReferenceEquals(Shape, dropped); i++) Play("wait 0.02");
+        for (int i = 0; i < 300 && ReferenceEquals(Shape, dropped); i++)
+        {
+            if (!dropped)
+            {
+                Input.SimulateKey(KeyCode.Space);
+                Input.SimulateKey(KeyCode.LeftArrow);
+            }
+            EngineHost.Frame();
+        }
         Assert.False(Controller.gameOver);
+        Assert.DoesNotContain(printed, line => line.StartsWith("error:"));
         Assert.NotSame(dropped, Shape);
         Assert.All(candies, AssertSnapped);
     }
@@ -87,6 +100,33 @@ public class GameTests : GameTest
             }
             Play("wait 0.5");
         }
+    }
+
+    // A shape of the scene's own prefab, still while the level's tutorial is up, sent the messages
+    // that the spawner sends.
+    static ShapeParent Spawn(string name, float x)
+    {
+        GameObject prefab = Score.spawner.shapes.Find(s => s.name == name);
+        return Object.Instantiate(prefab, new Vector3(x, 2, 0), Quaternion.identity).GetComponent<ShapeParent>();
+    }
+
+    static Vector3[] Cells(ShapeParent shape) { return shape.candies.Select(c => c.transform.position).ToArray(); }
+
+    [Fact]
+    public void TurnsKeepTheStraightShapeOnItsRowAndFourTurnsRestoreTheBlock()
+    {
+        OpenLevel(1);
+        ShapeParent line = Spawn("NarrowHoriz", -1f), block = Spawn("RectVert", 1.5f);
+        Play("wait 0.02");
+        float row = line.candies[0].transform.position.y;
+        for (int i = 0; i < 2; i++) line.gameObject.SendMessage("Rotate");
+        Assert.All(line.candies, c => Assert.Equal(row, c.transform.position.y, 3));
+
+        Vector3[] start = Cells(block);
+        for (int i = 0; i < 4; i++) block.gameObject.SendMessage("Rotate");
+        Assert.Equal(start, Cells(block));
+        block.gameObject.SendMessage("MoveRight");
+        Assert.Equal(start.Select(p => p + new Vector3(0.5f, 0, 0)), Cells(block));
     }
 
     static void AssertSnapped(GameObject candy)
