@@ -39,7 +39,7 @@ public class CookieScript : MonoBehaviour {
 	void Update () {
 		// Each side works in two states. While unset, it waits for a candy to appear in the
 		// neighbour cell and remembers it. While set, a destroyed candy (which compares equal to
-		// null in Unity) counts as a hit, while a cell that empties with the candy still alive
+		// null in Unity) counts as a hit, while a cell that no longer holds the candy still alive
 		// means it only moved away and is forgotten without a hit.
 		if (!isOnRightEdge) {
 			if (!rightCandySet) {
@@ -57,7 +57,7 @@ public class CookieScript : MonoBehaviour {
 					} else {
 						DestroySelf ();
 					} // end if-else
-				} else if (Controller.gridPos[myGridPos + 1] == null) {
+				} else if (Controller.gridPos[myGridPos + 1] != rightCandy) {
 					rightCandy = null;
 					rightCandySet = false;
 				} // end if-elseif
@@ -78,7 +78,7 @@ public class CookieScript : MonoBehaviour {
 					} else {
 						DestroySelf ();
 					} // end if-else
-				} else if (Controller.gridPos[myGridPos - 1] == null) {
+				} else if (Controller.gridPos[myGridPos - 1] != leftCandy) {
 					leftCandy = null;
 					leftCandySet = false;
 				} // end if-elseif
@@ -99,7 +99,7 @@ public class CookieScript : MonoBehaviour {
 					} else {
 						DestroySelf ();
 					} // end if-else
-				} else if (Controller.gridPos[myGridPos + 10] == null) {
+				} else if (Controller.gridPos[myGridPos + 10] != topCandy) {
 					topCandy = null;
 					topCandySet = false;
 				} // end if-elseif
@@ -120,7 +120,7 @@ public class CookieScript : MonoBehaviour {
 					} else {
 						DestroySelf ();
 					} // end if-else
-				} else if (Controller.gridPos[myGridPos - 10] == null) {
+				} else if (Controller.gridPos[myGridPos - 10] != bottomCandy) {
 					bottomCandy = null;
 					bottomCandySet = false;
 				} // end if-elseif
@@ -140,8 +140,10 @@ public class CookieScript : MonoBehaviour {
 
 	/// <summary>
 	/// Report the score before Destroy, because the object is removed at the end of this frame.
+	/// Every side is forgotten, so another side cleared in the same frame does not break it again.
 	/// </summary>
 	void DestroySelf () {
+		rightCandySet = leftCandySet = topCandySet = bottomCandySet = false;
 		GameObject.FindGameObjectWithTag ("candyInterface").GetComponent<ScoreKeeperAndMenu> ().cookieDestroyed ();
 		GameObject.Find ("AudioPlayer").transform.Find("CookieBreak").GetComponent<AudioSource> ().Play ();
 		Destroy (gameObject);

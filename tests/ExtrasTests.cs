@@ -163,6 +163,23 @@ public class ExtrasTests : GameTest
         Assert.False(cookie);
         Assert.Equal("230 of 4000", Text(20, 670));
         Assert.Contains("Bonus points: 200!!", Look());
+
+        // The cookie above is cracked from its top, then one chain clears its right and top
+        // neighbours together: it breaks once, for one bonus.
+        cookie = EngineHost.Objects.First(go => go.name == "Cookie(Clone)" && go.transform.position.x == -1.75f);
+        for (int row = 2; row < 5; row++) Drop("Orange", 1, row);
+        Play("wait 1;tap " + Cell(1, 3));
+        Assert.Equal("brokenCookie", cookie.GetComponent<Renderer>().material.name);
+        Drop("Yellow", 2, 0);
+        Drop("Pink", 2, 1);
+        Drop("Pink", 2, 2);
+        Drop("Pink", 1, 2);
+        Play("wait 1");
+        printed.Clear();
+        Play("tap " + Cell(2, 1));
+        Assert.False(cookie);
+        Assert.Equal(1, printed.Count(line => line == "sound: CookieBreak"));
+        Assert.Equal("460 of 4000", Text(20, 670));
     }
 
     [Fact]
