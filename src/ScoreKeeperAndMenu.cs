@@ -135,10 +135,9 @@ public class ScoreKeeperAndMenu : MonoBehaviour {
 		}
         LevelDesigns LDScript = GetComponent<LevelDesigns>() as LevelDesigns;
 		levelPointsMax = LDScript.CheckLevelDesign(level);
-        // The flag flips on each scene start, so it reads "true" on the first load of a level, on
-        // the third, and so on; the first-try achievement later reads it after level has been
-        // incremented, so it tests the next level's flag.
-        if(PlayerPrefs.GetString("lvl" + level + "FirstTry") == "true") {
+        // The flag reads "true" on the first load of a level only, and "false" from the second
+        // load on; the first-try achievement reads it for the level just completed.
+        if(PlayerPrefs.GetString("lvl" + level + "FirstTry") != "") {
             PlayerPrefs.SetString("lvl" + level + "FirstTry","false");
         } else {
             PlayerPrefs.SetString("lvl" + level + "FirstTry","true");
@@ -230,10 +229,18 @@ public class ScoreKeeperAndMenu : MonoBehaviour {
 			PlayerPrefs.SetInt("funds", funds + 100);
 			if(PlayerPrefs.GetString("autoLogin") == "true") {
 				if(!Social.Active.localUser.authenticated) {
+					int completedLevel = level;
 					Social.localUser.Authenticate((bool success) => {
+						// The answer may come after level is raised below, so the completed level
+						// is put back while the achievements are checked.
+						int currentLevel = level;
+						level = completedLevel;
 						if (success) {
 							CompleteAchievements(); //Achievements earned after login succeeds
+						} else {
+							SaveAchievements(); //Achievements are saved for later reporting
 						}
+						level = currentLevel;
 					});
 				} else {
 					CompleteAchievements(); //Achievements reported when already logged in
@@ -241,9 +248,7 @@ public class ScoreKeeperAndMenu : MonoBehaviour {
 			} else {
 				SaveAchievements(); //Achievements are saved for later reporting
 			}
-			// Level is raised before achievements are reported inside the authenticate callback,
-			// but the synchronous branches run before this line; achievement checks compare
-			// against whichever value is current when they run.
+			// Level is raised after the achievements are checked for the completed level.
 			level++;
 			PlayerPrefs.SetInt("level",level);
 			PlayerPrefs.SetInt("numAllForOnes", numAllForOnes);
@@ -404,23 +409,23 @@ public class ScoreKeeperAndMenu : MonoBehaviour {
 			Controller.abilityUsed = false;
 		}
 
-		// These compare for exact equality with funds, so the achievement is only reported when
-		// the balance is precisely that amount at completion.
-		if(funds == 1000) { //Money bags
+		// The balance after the level's reward of 100 is compared, so the achievement is reported
+		// whenever it has reached that amount, however it got there.
+		if(funds + 100 >= 1000) { //Money bags
 			Social.ReportProgress("ACHIEVEMENT_ID_14",100.0,(bool success) => {
 				if(!success) {
 					SaveAchievement("-14-");
 				}
 			});
 		}
-		if(funds == 5000) { //Reach
+		if(funds + 100 >= 5000) { //Reach
 			Social.ReportProgress("ACHIEVEMENT_ID_15",100.0,(bool success) => {
 				if(!success) {
 					SaveAchievement("-15-");
 				}
 			});
 		}
-		if(funds == 10000) { //Tycoon
+		if(funds + 100 >= 10000) { //Tycoon
 			Social.ReportProgress("ACHIEVEMENT_ID_16",100.0,(bool success) => {
 				if(!success) {
 					SaveAchievement("-16-");
@@ -521,13 +526,13 @@ public class ScoreKeeperAndMenu : MonoBehaviour {
 			Controller.abilityUsed = false;
 		}
 
-		if(funds == 1000) { //Money bags
+		if(funds + 100 >= 1000) { //Money bags
 			SaveAchievement("-14-");
 		}
-		if(funds == 5000) { //Reach
+		if(funds + 100 >= 5000) { //Reach
 			SaveAchievement("-15-");
 		}
-		if(funds == 10000) { //Tycoon
+		if(funds + 100 >= 10000) { //Tycoon
 			SaveAchievement("-16-");
 		}
 

@@ -106,6 +106,29 @@ public class SignInTests : GameTest
         Assert.Equal(2, Games.scores["LEADERBOARD_ID_1"]);
         Assert.Equal(PlayerPrefs.GetInt("leaderboard2"), Games.scores["LEADERBOARD_ID_2"]);
         Assert.True(Games.scores["LEADERBOARD_ID_2"] > 9000);
+
+        // Auto sign-in that fails at level complete queues the achievements too.
+        PlayerPrefs.SetString("autoLogin", "true");
+        PlayerPrefs.SetString("unreportedAchievements", " ");
+        Games.SignOut();
+        PlayGamesPlatform.SignInFails = true;
+        CompleteLevelTwo();
+        Assert.Contains("-7--17--18-", PlayerPrefs.GetString("unreportedAchievements"));
+    }
+
+    [Fact]
+    public void OnlyAWinOnTheLevelsFirstLoadCountsAsAFirstTry()
+    {
+        OpenLevel(2);
+        Play("tap 130 767;tap 240 380;tap 130 767;tap 240 380;wait 0.1");
+        ClearFourteen();
+        Assert.True(Controller.levelComplete);
+        Assert.Equal(0, PlayerPrefs.GetInt("numFirstTryWins"));
+
+        OpenLevel(3);
+        Score.GainPoints(10000);
+        Assert.Equal(1, PlayerPrefs.GetInt("numFirstTryWins"));
+        Assert.Contains("-9--10--11--12-", PlayerPrefs.GetString("unreportedAchievements"));
     }
 
     [Fact]
