@@ -22,8 +22,11 @@ public class CameraShake : MonoBehaviour {
 	}
 	
 	public void Shake(){
+			// A shake already under way keeps the rotation it started from.
+			if (!shaking){
+				startRotation = transform.rotation;
+			}
 			shaking = true;
-			startRotation = transform.rotation;
 			Invoke ("StopShake", 0.5f);
 	}
 	

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Linq;
 
 using GooglePlayGames;
 
@@ -200,7 +201,7 @@ public class Controller : MonoBehaviour {
 			((PlayGamesPlatform) Social.Active).IncrementAchievement("ACHIEVEMENT_ID_6", steps, (bool success) => {
 				if(!success)
 				{
-					tempUnreported += "-6-";
+					tempUnreported += string.Concat(Enumerable.Repeat("-6-", steps));
 				}
 			});
 		}
@@ -220,7 +221,7 @@ public class Controller : MonoBehaviour {
 			((PlayGamesPlatform) Social.Active).IncrementAchievement("ACHIEVEMENT_ID_7", steps, (bool success) => {
 				if(!success)
 				{
-					tempUnreported += "-7-";
+					tempUnreported += string.Concat(Enumerable.Repeat("-7-", steps));
 				}
 			});
 		}
@@ -240,7 +241,7 @@ public class Controller : MonoBehaviour {
 			((PlayGamesPlatform) Social.Active).IncrementAchievement("ACHIEVEMENT_ID_9", steps, (bool success) => {
 				if(!success)
 				{
-					tempUnreported += "-9-";
+					tempUnreported += string.Concat(Enumerable.Repeat("-9-", steps));
 				}
 			});
 		}
@@ -260,7 +261,7 @@ public class Controller : MonoBehaviour {
 			((PlayGamesPlatform) Social.Active).IncrementAchievement("ACHIEVEMENT_ID_10", steps, (bool success) => {
 				if(!success)
 				{
-					tempUnreported += "-10-";
+					tempUnreported += string.Concat(Enumerable.Repeat("-10-", steps));
 				}
 			});
 		}
@@ -280,7 +281,7 @@ public class Controller : MonoBehaviour {
 			((PlayGamesPlatform) Social.Active).IncrementAchievement("ACHIEVEMENT_ID_11", steps, (bool success) => {
 				if(!success)
 				{
-					tempUnreported += "-11-";
+					tempUnreported += string.Concat(Enumerable.Repeat("-11-", steps));
 				}
 			});
 		}
@@ -300,7 +301,7 @@ public class Controller : MonoBehaviour {
 			((PlayGamesPlatform) Social.Active).IncrementAchievement("ACHIEVEMENT_ID_12", steps, (bool success) => {
 				if(!success)
 				{
-					tempUnreported += "-12-";
+					tempUnreported += string.Concat(Enumerable.Repeat("-12-", steps));
 				}
 			});
 		}
@@ -320,7 +321,7 @@ public class Controller : MonoBehaviour {
 			((PlayGamesPlatform) Social.Active).IncrementAchievement("ACHIEVEMENT_ID_13", steps, (bool success) => {
 				if(!success)
 				{
-					tempUnreported += "-13-";
+					tempUnreported += string.Concat(Enumerable.Repeat("-13-", steps));
 				}
 			});
 		}

@@ -130,10 +130,10 @@ public class StartMenu : MonoBehaviour
                     acceptWarning = true;
                     audioPlayer.GetComponent<AudioSource>().Play();
                 }
-                // acceptWarning stays true, so the code below runs on every GUI call until the
-                // scene loads, which wipes prefs and invokes LoadLevel many times.
+                // acceptWarning is cleared at once, so the code below runs once for each Accept.
                 if (acceptWarning)
                 {
+                    acceptWarning = false;
                     // This branch deletes all saved data, including unreported achievements and
                     // the auto sign-in choice.
                     PlayerPrefs.DeleteAll();
