@@ -54,9 +54,9 @@ public class GameTests : GameTest
         Play("tap 100 300;swipe 400 780 400 300");
         Assert.Equal(-2.25f, MinX);
 
-        Vector3[] before = Shape.candies.Select(c => c.transform.position).ToArray();
+        Vector3[] before = Cells(Shape);
         Play("tap 310 670");
-        Assert.NotEqual(before, Shape.candies.Select(c => c.transform.position).ToArray());
+        Assert.NotEqual(before, Cells(Shape));
 
         OpenLevel(2);
         DropAtOnce("key Space");
