@@ -155,7 +155,7 @@ public class CookieScript : MonoBehaviour {
 	/// leaves the row at 0.
 	/// </summary>
 	void SetGridPosition () {
-		int pos = 0, posX = 0;
+		int pos = 0;
 		if (transform.position.y < -2.6) {
 			pos = 0;
 		} else if (transform.position.y < -2.15) {
@@ -192,9 +192,7 @@ public class CookieScript : MonoBehaviour {
 			pos = 160;
 		}
 
-		posX = GetXPos ();
-
-		myGridPos = pos + posX;
+		myGridPos = pos + GetXPos ();
 	} // end SetGridPosition
 
 	/// <summary>

@@ -42,10 +42,10 @@ public class LScript : ShapeParent
 			location4 = new Vector3 (transform.position.x - 0.5f, transform.position.y - 0.25f, transform.position.z);
 		}
 		// Each candy is spawned separately from SelectCandies, so one piece can mix candy kinds.
-		candy1 = Instantiate (SelectCandies (), location1, transform.rotation) as GameObject;
-		candy2 = Instantiate (SelectCandies (), location2, transform.rotation) as GameObject;
-		candy3 = Instantiate (SelectCandies (), location3, transform.rotation) as GameObject;
-		candy4 = Instantiate (SelectCandies (), location4, transform.rotation) as GameObject;
+		candy1 = Instantiate (SelectCandies (), location1, transform.rotation);
+		candy2 = Instantiate (SelectCandies (), location2, transform.rotation);
+		candy3 = Instantiate (SelectCandies (), location3, transform.rotation);
+		candy4 = Instantiate (SelectCandies (), location4, transform.rotation);
 		// The add order matters: the candies list holds candy1 to candy4 in that order.
 		candies.Add (candy1);
 		candies.Add (candy2);

@@ -23,9 +23,9 @@ public class LevelDesigns : MonoBehaviour {
 	/// </summary>
 	private void CreateLockedCandy(Vector3 location)
 	{
-		GameObject candy = Instantiate (GetComponent<CandySpawnInterface> ().GetCandy (), location, transform.rotation) as GameObject;
+		GameObject candy = Instantiate (GetComponent<CandySpawnInterface> ().GetCandy (), location, transform.rotation);
 		GetComponent<ScoreKeeperAndMenu> ().requiredCandiesForWin.Add (candy);
-		GameObject rock = Instantiate (GetComponent<ScoreKeeperAndMenu> ().rockSquare, new Vector3 (location.x, location.y, 0.5f), transform.rotation) as GameObject;
+		GameObject rock = Instantiate (GetComponent<ScoreKeeperAndMenu> ().rockSquare, new Vector3 (location.x, location.y, 0.5f), transform.rotation);
 		rock.transform.parent = candy.transform;
 		candy.GetComponent<Rigidbody> ().isKinematic = true;
 	}

@@ -31,10 +31,10 @@ public class NarrowHorizScript : ShapeParent {
 		location4 = new Vector3(transform.position.x + 0.75f, transform.position.y, transform.position.z);
 		
 		// Each candy calls SelectCandies separately, so the four may get different candy prefabs.
-		candy1 = (GameObject)Instantiate( SelectCandies(), location1, transform.rotation);
-		candy2 = (GameObject)Instantiate( SelectCandies(), location2, transform.rotation);
-		candy3 = (GameObject)Instantiate( SelectCandies(), location3, transform.rotation);
-		candy4 = (GameObject)Instantiate( SelectCandies(), location4, transform.rotation);
+		candy1 = Instantiate( SelectCandies(), location1, transform.rotation);
+		candy2 = Instantiate( SelectCandies(), location2, transform.rotation);
+		candy3 = Instantiate( SelectCandies(), location3, transform.rotation);
+		candy4 = Instantiate( SelectCandies(), location4, transform.rotation);
 		
 		// candy1 to candy4 are appended in that order, so list index 0 is candy1.
 		candies.Add(candy1);

@@ -129,12 +129,11 @@ public class ScoreKeeperAndMenu : MonoBehaviour {
 		levelPointsMax = 0;
 		// Allowed time grows by 50 seconds per level and is capped at 240, so level 3 gets 150
 		// seconds and every level from 5 on gets 240.
-		timer = timer * (float)level;
+		timer = timer * level;
 		if(timer > 240.0f) {
 			timer = 240.0f;
 		}
-        LevelDesigns LDScript = GetComponent<LevelDesigns>() as LevelDesigns;
-		levelPointsMax = LDScript.CheckLevelDesign(level);
+		levelPointsMax = GetComponent<LevelDesigns>().CheckLevelDesign(level);
         // The flag reads "true" on the first load of a level only, and "false" from the second
         // load on; the first-try achievement reads it for the level just completed.
         if(PlayerPrefs.GetString("lvl" + level + "FirstTry") != "") {
@@ -652,8 +651,7 @@ public class ScoreKeeperAndMenu : MonoBehaviour {
 		GUI.Box (new Rect (20,670,0,0), ""+numPoints+" of "+levelPointsMax, scoreStyle);
 
 		if(gotBonusPoints) {
-			int numCandies = Controller.actualNumCandiesChained;
-			GUI.Box (new Rect (12,200,460,160), "Chained Blocks: "+ numCandies + "\nBonus points: " + bonusPoints + "!!", bonusStyle);
+			GUI.Box (new Rect (12,200,460,160), "Chained Blocks: "+ Controller.actualNumCandiesChained + "\nBonus points: " + bonusPoints + "!!", bonusStyle);
 		}
 		if(Controller.levelComplete) {
 			if(level <= 20) {
