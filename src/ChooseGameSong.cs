@@ -11,13 +11,13 @@ public class ChooseGameSong : MonoBehaviour {
 	{
 		// Range(0, 3) gives 0, 1 or 2, so song1 plays two times in three. song3 is never chosen
 		// here.
-		int num = Random.Range(0, 3);
+		int songChoice = Random.Range(0, 3);
 
-		if(num == 0 || num == 2)
+		if(songChoice == 0 || songChoice == 2)
 		{
 			GetComponent<AudioSource>().clip = song1;
 		}
-		else if(num == 1)
+		else if(songChoice == 1)
 		{
 			GetComponent<AudioSource>().clip = song2;
 			GetComponent<AudioSource>().pitch = 1;

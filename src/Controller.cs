@@ -462,13 +462,13 @@ public class Controller : MonoBehaviour {
 		// capturing another one.
 		lockedDestroyedCleared = true;
 		//decide on what power to create
-		int num = Random.Range(0, 10);
-		if(num < 4)
+		int powerRoll = Random.Range(0, 10);
+		if(powerRoll < 4)
 		{
 			//+ shape
 			CreatePlusClearList(lockedDestroyed);
 		}
-		else if(num < 8)
+		else if(powerRoll < 8)
 		{
 			//3x3 block
 			CreateBombClearList(lockedDestroyed);

@@ -37,14 +37,14 @@ public class LevelDesigns : MonoBehaviour {
 	/// </summary>
 	public int CheckLevelDesign(int level)
 	{
-		int cookScore = 0;
+		int targetScore = 0;
 		if (level == 20) {
 			// A float step of 0.5 from 2.25 down to -2.25 gives ten columns. These values are
 			// exact in binary, so the end bound is reached without rounding loss.
 			for (float h = 2.25f; h >= -2.25f; h -= 0.5f) {
 				CreateCookie (new Vector3 (h, -0.6f, 0));
 			}
-			cookScore = 5000;
+			targetScore = 5000;
 		} else if (level == 19) {
 			CreateLockedCandy (new Vector3 (-0.25f, -2.84f, 0));
 			CreateLockedCandy (new Vector3 (-0.25f, -2.39f, 0));
@@ -62,7 +62,7 @@ public class LevelDesigns : MonoBehaviour {
 			CreateCookie(new Vector3(0.75f,-2.39f,0));
 			CreateCookie(new Vector3(0.75f,-1.95f,0));
 			CreateCookie(new Vector3(0.75f,-1.5f,0));
-			cookScore = 4750;
+			targetScore = 4750;
 		} else if (level == 18) {
 			CreateLockedCandy (new Vector3 (-2.25f, -2.84f, 0));
 			CreateLockedCandy (new Vector3 (-2.25f, -2.39f, 0));
@@ -80,7 +80,7 @@ public class LevelDesigns : MonoBehaviour {
 			CreateCookie(new Vector3(1.75f,-2.39f,0));
 			CreateCookie(new Vector3(1.75f,-1.95f,0));
 			CreateCookie(new Vector3(1.75f,-1.5f,0));
-			cookScore = 4500;
+			targetScore = 4500;
 		} else if (level == 17) {
 			for (float j = 2.25f; j >= -2.25f; j -= 0.5f) {
 				CreateLockedCandy (new Vector3 (j, -2.84f, 0));
@@ -88,7 +88,7 @@ public class LevelDesigns : MonoBehaviour {
 			for (float k = 2.25f; k >= -2.25f; k -= 0.5f) {
 				CreateCookie (new Vector3 (k, -2.39f, 0));
 			}
-			cookScore = 4250;
+			targetScore = 4250;
 		} else if (level == 16) {
 			CreateLockedCandy (new Vector3 (2.25f, -2.84f, 0));
 			CreateCookie (new Vector3 (1.75f, -2.84f, 0));
@@ -98,55 +98,55 @@ public class LevelDesigns : MonoBehaviour {
 			CreateCookie (new Vector3 (-1.75f, -2.84f, 0));
 			CreateCookie(new Vector3(-1.75f,-2.39f,0));
 			CreateCookie(new Vector3(-2.25f, -2.39f,0));
-			cookScore = 4000;
+			targetScore = 4000;
 		} else if (level == 15) {
 			CreateLockedCandy (new Vector3 (2.25f, -2.84f, 0));
 			CreateCookie (new Vector3 (1.75f, -2.84f, 0));
 			CreateCookie (new Vector3 (1.75f, -2.39f, 0));
 			CreateCookie (new Vector3 (2.25f, -2.39f, 0));
-			cookScore = 3750;
+			targetScore = 3750;
 		} else if (level == 14) {
 			CreateLockedCandy (new Vector3 (1.25f, -2.84f, 0));
 			CreateLockedCandy (new Vector3 (-1.25f, -2.84f, 0));
 			CreateLockedCandy (new Vector3 (-0.25f, -2.84f, 0));
 			CreateLockedCandy (new Vector3 (0.25f, -2.84f, 0));
-			cookScore = 3500;
+			targetScore = 3500;
 		} else if (level == 13) {
 			CreateLockedCandy (new Vector3 (1.25f, 1.18f, 0));
 			CreateLockedCandy (new Vector3 (-0.25f, -0.6f, 0));
 			CreateLockedCandy (new Vector3 (-0.25f, -2.84f, 0));
-			cookScore = 3250;
+			targetScore = 3250;
 		} else if (level == 12) {
 			CreateLockedCandy (new Vector3 (1.25f, 1.18f, 0));
 			CreateLockedCandy (new Vector3 (-1.25f, 0.29f, 0));
 			CreateLockedCandy (new Vector3 (-0.25f, -1.5f, 0));
-			cookScore = 3000;
+			targetScore = 3000;
 		} else if (level == 11) {
 			CreateLockedCandy (new Vector3 (0.25f, 1.18f, 0));
 			CreateLockedCandy (new Vector3 (-0.25f, 0.29f, 0));
-			cookScore = 2750;
+			targetScore = 2750;
 		} else if (level == 10) {
 			CreateLockedCandy (new Vector3 (0.25f, 0.29f, 0));
 			CreateLockedCandy (new Vector3 (-0.25f, 0.29f, 0));
-			cookScore = 2500;
+			targetScore = 2500;
 		} else if (level == 9) {
 			CreateLockedCandy (new Vector3 (-1.25f, 0.29f, 0));
 			CreateLockedCandy (new Vector3 (1.25f, 0.29f, 0));
-			cookScore = 2250;
+			targetScore = 2250;
 		} else if (level == 8) {
 			CreateLockedCandy (new Vector3 (-2.25f, 0.29f, 0));
 			CreateLockedCandy (new Vector3 (2.25f, 0.29f, 0));
-			cookScore = 2000;
+			targetScore = 2000;
 		} else if (level == 7) {
 			CreateLockedCandy (new Vector3 (2.25f, 0.29f, 0));
-			cookScore = 1750;
+			targetScore = 1750;
 		} else if (level == 6) {
 			CreateLockedCandy (new Vector3 (-2.25f, 0.29f, 0));
-			cookScore = 1500;
+			targetScore = 1500;
 		} else {
 			// Quadratic fallback. Level 1 needs 100, level 5 needs 1300, and level 0 needs 50.
-			cookScore = (level * level) * 50 + 50;	
+			targetScore = (level * level) * 50 + 50;	
 		}
-		return cookScore;
+		return targetScore;
 	}
 }
