@@ -355,7 +355,7 @@ public class Controller : MonoBehaviour {
 		allForOneActive = true;
 		deleting = true;
 		//destroy all like color candies
-		for(int i = 0; i < 170; i++)
+		for(int i = 0; i < gridPos.Length; i++)
 		{
 			if(gridPos[i] != null && candy.name == gridPos[i].name)
 			{
@@ -372,7 +372,7 @@ public class Controller : MonoBehaviour {
 		plusClearActive = true;
 		deleting = true;
 		//destroy row and column of that "just pressed" candy
-		for(int i = 0; i < 170; i++)
+		for(int i = 0; i < gridPos.Length; i++)
 		{
 			if(gridPos[i] != null)
 			{
@@ -498,7 +498,7 @@ public class Controller : MonoBehaviour {
 			
 			// Only objects that are still in gridPos get destroyed. Entries in the list that are
 			// not found in the grid are not touched.
-			for(int i = 0; i < 170; i++)
+			for(int i = 0; i < gridPos.Length; i++)
 			{
 				for(int j = 0; j < destroyList.Count; j++)
 				{
